@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class HexObstacle : MonoBehaviour
+{
+    public bool smasher;
+    public float smashTimer = 0.5f;
+
+    public void Start()
+    {
+        Invoke("smash", smashTimer);
+    }
+
+    public void smash()
+    {
+        smasher = true;
+    }
+    void OnTriggerStay(Collider other)
+    {
+        if (smasher)
+        {
+            if (other.tag == "Explorer")
+            {
+                Destroy(other);
+            }
+
+            if (other.tag == "HexBase" && other.GetComponent<Transform>().gameObject.GetComponent<HexBase>() != null)
+            {
+                other.gameObject.SetActive(false);
+            }
+            if (other.tag == "HexWALL" && other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>() != null)
+            {
+                other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>().enabled = false;
+                other.gameObject.SetActive(false);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using TMPro;
+
+public class UIsimpleAdmin : MonoBehaviour
+{
+    public TextMeshProUGUI myText;
+}
