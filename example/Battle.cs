@@ -82,7 +82,7 @@ public static class Battle
         return s.ToString();
     }
 
-    // A unit's initial, 'o' a path explorer shown, '!' hostile, '*' reachable, '.' plain, blank out of play.
+    // '!' hostile (only a unit's hex can be), a unit's initial, 'o' a path explorer shown, '*' reachable, '.' plain, blank out of play.
     static char Cell(int c, int r)
     {
         GameObject hex = hexes[c, r];
@@ -92,12 +92,13 @@ public static class Battle
             Vector3 d = g.transform.position - hex.transform.position;
             return d.x * d.x + d.z * d.z < 0.875f * 0.875f;
         }
+        HexBase h = hex.GetComponent<HexBase>();
+        Material m = h.hexUI.GetComponent<Renderer>().material;
+        if (m == h.material[2]) return '!';
         Player unit = new[] { manager.player, manager.mob }.FirstOrDefault(p => Here(p.gameObject));
         if (unit != null) return unit.gameObject.name[0];
         if (GameObject.FindGameObjectsWithTag("Explorer").Any(e => Here(e) && e.GetComponent<MeshRenderer>().enabled)) return 'o';
-        HexBase h = hex.GetComponent<HexBase>();
-        Material m = h.hexUI.GetComponent<Renderer>().material;
-        return m == h.material[2] ? '!' : m == h.material[1] ? '*' : '.';
+        return m == h.material[1] ? '*' : '.';
     }
 
     static GameObject Make(string name, string tag, Vector3 position, int layer = 0, float collider = 0)
@@ -159,6 +160,9 @@ public static class Battle
         ExplorerDMG damage = Prefab<ExplorerDMG>("ExplorerDMG");
         damage.ExplorerrDMG = damage.GetComponent<Rigidbody>();
         damage.targetLayer = 1 << WallLayer;
+        ExplorerAMENAZA threat = Prefab<ExplorerAMENAZA>("ExplorerAMENAZA");
+        threat.ExplorerrAMENAZA = threat.GetComponent<Rigidbody>();
+        threat.targetLayer = 1 << WallLayer;
 
         GameObject number = Loop.Prefab(Make("die number", "Untagged", default));
         number.AddComponent<UIsimpleAdmin>().myText = number.AddComponent<TextMeshProUGUI>();
@@ -180,8 +184,8 @@ public static class Battle
         gm.ignoreLayer = 1 << WallLayer | 1 << ExplorerLayer;
         gm.desmarcador = marker;
         gm.tenFacesDice = Body(die);
-        gm.player = Unit("Player", PlayerHex, explorer, damage);
-        gm.mob = Unit("Mob", MobHex, explorer, damage);
+        gm.player = Unit("Player", PlayerHex, explorer, damage, threat);
+        gm.mob = Unit("Mob", MobHex, explorer, damage, threat);
         gm.semiTrnspPanel = UI<Animator>("semi-transparent panel", false);
         gm.atq = UI<Animator>("attack panel");
         gm.def = UI<Animator>("defence panel");
@@ -207,7 +211,7 @@ public static class Battle
 
     // A unit stands 0.25 over its hex's centre (its offset): Player.Update compares its distance to the path's
     // explorers, which stand on the ground, with minDistanceFinal 0.3, so a unit raised 0.5 could never arrive.
-    static Player Unit(string name, (int c, int r) at, Explorer explorer, ExplorerDMG damage)
+    static Player Unit(string name, (int c, int r) at, Explorer explorer, ExplorerDMG damage, ExplorerAMENAZA threat)
     {
         GameObject g = Make(name, "Player", Hex(at) + new Vector3(0, 0.25f, 0), 0, 0.6f);
         Body(g);
@@ -215,6 +219,7 @@ public static class Battle
         p.offset = 0.25f;
         p.Explorer = explorer.GetComponent<Rigidbody>();
         p.ExplorerDMG = damage.GetComponent<Rigidbody>();
+        p.ExplorerAMENAZA = threat.GetComponent<Rigidbody>();
         p.PlayerImage = new[] { new Sprite { name = name }, new Sprite { name = name + " attacking" }, new Sprite { name = name + " defending" } };
         GameObject bar = Make(name + " health", "Untagged", g.transform.position + new Vector3(0, 1.5f, 0));
         bar.transform.SetParent(g.transform);

@@ -77,6 +77,17 @@ public class BattleTests
     }
 
     [Fact]
+    public void SkillsMarkTheEnemiesInMovePlusReachAndTheSameSkillAgainClearsThem()
+    {
+        Do("hover 6 4");
+        Assert.Contains("attack, skill Daga\n4 * * * * . . .\n3 * * * * * . .\n2 * P * * * ! .\n", Do("skill Daga"));
+        Assert.Contains("move\n4 * * * * . . .\n3 * * * * * . .\n2 * P * * * M .\n", Do("skill Daga"));
+        Do("click 0 2");
+        Assert.Contains("2 P * * . . M .\n", Do("skill Daga"));
+        Assert.Contains("2 P * * . . ! .\n", Do("skill bow"));
+    }
+
+    [Fact]
     public void AttackRollsTheDiceTakesTheDamageAndPassesTheTurn()
     {
         Attack();

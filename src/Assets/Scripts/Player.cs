@@ -37,6 +37,7 @@ public class Player : MonoBehaviour
 
     public Rigidbody Explorer;
     public Rigidbody ExplorerDMG;
+    public Rigidbody ExplorerAMENAZA;
 
     public int explorerCorrelativo;    
     public int explorerCorrelativoDMG;
@@ -105,6 +106,11 @@ public class Player : MonoBehaviour
     }
 
     public void SpawnExplorerAMENAZA(int rango){        
+        Component ExplorerInstance = Instantiate(ExplorerAMENAZA,  new Vector3(transform.position.x,transform.position.y-offset,transform.position.z), transform.rotation);
+        ExplorerInstance.transform.gameObject.GetComponent<ExplorerAMENAZA>().CapacidadDeMovimiento = CapacidadDeMovimientoCurrent + rango;
+        ExplorerInstance.transform.gameObject.GetComponent<ExplorerAMENAZA>().parent = gameObject;
+        ExplorerInstance.transform.gameObject.GetComponent<ExplorerAMENAZA>().fuente = gameObject;
+        ExplorerInstance.transform.gameObject.GetComponent<ExplorerAMENAZA>().patron = true;
     } 
 
     public void Update(){
