@@ -27,7 +27,7 @@ public class HexObstacle : MonoBehaviour
             {
                 other.gameObject.SetActive(false);
             }
-            if (other.tag == "HexWALL" && other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>() != null)
+            if (other.tag == "HexWall" && other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>() != null)
             {
                 other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>().enabled = false;
                 other.gameObject.SetActive(false);

@@ -61,6 +61,14 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheObstacleRemovesTheHexAndTheWallsUnderIt()
+    {
+        Assert.False(Battle.hexes[1, 1].activeInHierarchy);
+        Assert.Empty(Near("HexWall", 1, 1));
+        Assert.Empty(Near("Explorer", 1, 1));
+    }
+
+    [Fact]
     public void HoveringAReachableHexShowsThePathToIt()
     {
         Assert.Contains("4 * * o o . . .\n3 * o * * * . .\n2 * P", Do("hover 6 4", "hover 3 4"));
