@@ -115,6 +115,20 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheRiverStopsTheAttackRangeButNotFromTheEnemysSide()
+    {
+        Do("click 3 1", "skill Daga", "hover 5 2");
+        Assert.Empty(GameObject.FindGameObjectsWithTag("fireLine"));
+        Do("click 5 2", "wait 5");
+        Assert.Equal(35, M.vida);
+        Do("pass", "pass", "skill Daga", "hover 5 2");
+        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("fireLine"));
+        Do("click 5 2");
+        Assert.Empty(Near("Player", 4, 2));
+        Assert.True(M.vida < 35);
+    }
+
+    [Fact]
     public void TheDiceShowTheirRolls()
     {
         Attack();

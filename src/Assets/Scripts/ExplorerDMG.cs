@@ -81,7 +81,7 @@ public class ExplorerDMG : MonoBehaviour
                         {
                             if(ExplorerInstance!=null&ExplorerInstance.transform.gameObject.GetComponent<ExplorerDMG>()!=null&hit.collider.gameObject.GetComponent<ParedHexHijo>()!=null
                             &&hit.collider.gameObject.GetComponent<ParedHexHijo>().obstacleType==1){
-                                Destroy(ExplorerInstance);                                
+                                Destroy(ExplorerInstance.gameObject);                                
                             }                    
                         } 
             }            
