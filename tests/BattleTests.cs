@@ -96,6 +96,15 @@ public class BattleTests
     }
 
     [Fact]
+    public void HoveringAnEnemyPreviewsTheNearestAttackPositionAndTheFireLine()
+    {
+        Assert.Contains("3 * * * * o * *\n2 * * * P * ! *\n", Do("click 3 2", "pass", "pass", "skill Daga", "hover 5 2"));
+        LineRenderer fire = Assert.Single(GameObject.FindGameObjectsWithTag("fireLine")).GetComponent<LineRenderer>();
+        Assert.Equal(Battle.Hex(4, 3).ToString(), fire.positions[0].ToString());
+        Assert.Equal(M.transform.position.ToString(), fire.positions[1].ToString());
+    }
+
+    [Fact]
     public void AttackRollsTheDiceTakesTheDamageAndPassesTheTurn()
     {
         Attack();
@@ -104,6 +113,15 @@ public class BattleTests
         Assert.Equal(35 - damage, M.vida);
         Assert.Contains($"attack: die {Gm.atqDiceRoll} + sword 10 | defence: die {Gm.defDiceRoll} + shield 5 | damage {damage}\n", screen);
         Assert.Contains("turn: Mob", Do("wait 3"));
+    }
+
+    [Fact]
+    public void AStrongerDefenceTakesNoDamageAndGivesNoLife()
+    {
+        M.defModifier = 50;
+        Attack();
+        Assert.Contains("| damage 0\n", Do("wait 2"));
+        Assert.Equal(35, M.vida);
     }
 
     [Fact]
