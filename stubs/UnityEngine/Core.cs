@@ -188,11 +188,12 @@ namespace UnityEngine
                     b.Send("Start");
                 }
             var colliders = InPlay().SelectMany(g => g.components.OfType<Collider>()).ToList();
+            var bodies = colliders.Select(c => c.GetComponent<Rigidbody>() != null).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if ((a.GetComponent<Rigidbody>() != null || b.GetComponent<Rigidbody>() != null)
+                    if ((bodies[i] || bodies[j])
                         && (a.transform.position - b.transform.position).magnitude < a.radius + b.radius)
                     {
                         Trigger(a.gameObject, b);
