@@ -65,10 +65,11 @@ public static class Battle
         var s = new StringBuilder();
         string turn = gm.Players.Count > 0 ? gm.Players[gm.counter].gameObject.name : "-";
         s.AppendLine($"time {Time.time:0.00} s | turn: {turn} | {(gm.accion == 1 ? "attack, skill " + gm.accioName : "move")}");
+        GameObject[] shown = GameObject.FindGameObjectsWithTag("Explorer").Where(e => e.GetComponent<MeshRenderer>().enabled).ToArray();
         for (int r = Rows - 1; r >= 0; r--)
         {
             s.Append(r);
-            for (int c = 0; c < Columns; c++) s.Append(' ').Append(Cell(c, r));
+            for (int c = 0; c < Columns; c++) s.Append(' ').Append(Cell(c, r, shown));
             s.AppendLine();
         }
         s.AppendLine("  0 1 2 3 4 5 6");
@@ -83,7 +84,7 @@ public static class Battle
     }
 
     // '!' hostile (only a unit's hex can be), a unit's initial, 'o' a path explorer shown, '*' reachable, '.' plain, blank out of play.
-    static char Cell(int c, int r)
+    static char Cell(int c, int r, GameObject[] shown)
     {
         GameObject hex = hexes[c, r];
         if (!hex.activeInHierarchy) return ' ';
@@ -97,7 +98,7 @@ public static class Battle
         if (m == h.material[2]) return '!';
         Player unit = new[] { manager.player, manager.mob }.FirstOrDefault(p => Here(p.gameObject));
         if (unit != null) return unit.gameObject.name[0];
-        if (GameObject.FindGameObjectsWithTag("Explorer").Any(e => Here(e) && e.GetComponent<MeshRenderer>().enabled)) return 'o';
+        if (shown.Any(Here)) return 'o';
         return m == h.material[1] ? '*' : '.';
     }
 
