@@ -20,7 +20,7 @@ public class HexObstacle : MonoBehaviour
         {
             if (other.tag == "Explorer")
             {
-                Destroy(other);
+                Destroy(other.gameObject);
             }
 
             if (other.tag == "HexBase" && other.GetComponent<Transform>().gameObject.GetComponent<HexBase>() != null)

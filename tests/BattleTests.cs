@@ -66,6 +66,14 @@ public class BattleTests
         Assert.False(Battle.hexes[1, 1].activeInHierarchy);
         Assert.Empty(Near("HexWall", 1, 1));
         Assert.Empty(Near("Explorer", 1, 1));
+        // An explorer that walks in after the obstacle smashed leaves play whole, not just its collider.
+        Do("hover 0 2");
+        Input.leftButtonDown = true;
+        for (int frame = 0; frame < 50; frame++)
+        {
+            Do("wait 0.02");
+            Assert.All(Near("Explorer", 1, 1), g => Assert.NotNull(g.GetComponent<Collider>()));
+        }
     }
 
     [Fact]
