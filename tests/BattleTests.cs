@@ -71,7 +71,7 @@ public class BattleTests
         Input.leftButtonDown = true;
         for (int frame = 0; frame < 50; frame++)
         {
-            Do("wait 0.02");
+            Battle.Run(0.02f);
             Assert.All(Near("Explorer", 1, 1), g => Assert.NotNull(g.GetComponent<Collider>()));
         }
     }
