@@ -41,12 +41,11 @@ public class HexBase : MonoBehaviour
             hostil = true;
         }
     }
-    //FUNCION 1.1: Al pasar por este hexagono, Muestra el hexagono que tiene la hitbox del explorador que se posa sobre el
+    //Al pasar por este hexagono, Muestra el hexagono que tiene la hitbox del explorador que se posa sobre el
     public void SetTrayectory() //Selecciona al jugador que estás moviendo, usando su explorer para enviarlo a que marque el mapa de posiciones
     {
         if (Explorador != null && Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().canMov & !Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().isMovng)
         {
-            trayectoriaDibujada = null;
             trayectoriaDibujada = Explorador.GetComponent<Explorer>().Trayectoria;
             foreach (GameObject digit in trayectoriaDibujada)
             {
@@ -57,7 +56,7 @@ public class HexBase : MonoBehaviour
             }
         }
     }
-    //FUNCION 1.2: Al seleccionar de entre los hexagonos posibles, dibuja la trayectoria indicada y envia el resultado al player UwU
+    //Al seleccionar de entre los hexagonos posibles, dibuja la trayectoria indicada y envia el resultado al player UwU
     public void SetMovement()
     {
         if (Explorador != null && Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().canMov & !Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().isMovng & !Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().movementSafe)

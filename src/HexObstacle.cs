@@ -23,13 +23,13 @@ public class HexObstacle : MonoBehaviour
                 Destroy(other.gameObject);
             }
 
-            if (other.tag == "HexBase" && other.GetComponent<Transform>().gameObject.GetComponent<HexBase>() != null)
+            if (other.tag == "HexBase" && other.GetComponent<HexBase>() != null)
             {
                 other.gameObject.SetActive(false);
             }
-            if (other.tag == "HexWall" && other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>() != null)
+            if (other.tag == "HexWall" && other.GetComponent<ParedHexHijo>() != null)
             {
-                other.GetComponent<Transform>().gameObject.GetComponent<ParedHexHijo>().enabled = false;
+                other.GetComponent<ParedHexHijo>().enabled = false;
                 other.gameObject.SetActive(false);
             }
         }

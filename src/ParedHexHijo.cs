@@ -19,7 +19,7 @@ public class ParedHexHijo : MonoBehaviour
     {
         if(other.tag == "HexWall") //la pared no se contagia del objeto HexBase, por lo tanto, no puede usar la mezcla de puntos de movimiento (es remedo con los rios y las sombras/bosques) elimina la pared del correlativo superior.
         {
-            if(other.GetComponent<ParedHexHijo>().parent.GetComponent<HexBase>().correlativo < gameObject.GetComponent<ParedHexHijo>().parent.GetComponent<HexBase>().correlativo) //el que tenga un correlativo mayor elimina el objeto menor
+            if(other.GetComponent<ParedHexHijo>().parent.GetComponent<HexBase>().correlativo < parent.GetComponent<HexBase>().correlativo) //el que tenga un correlativo mayor elimina el objeto menor
             {
                 Destroy(other.gameObject);
             }else
@@ -28,9 +28,9 @@ public class ParedHexHijo : MonoBehaviour
             }
         }
 
-        if (other.tag == "HexBase" && other.GetComponent<Transform>().gameObject != parent.gameObject)
+        if (other.tag == "HexBase" && other.gameObject != parent)
         {
-            puntosMovimientoPromedio = (puntosPropios + other.GetComponent<Transform>().gameObject.GetComponent<HexBase>().puntosMovimiento) / 2f;
+            puntosMovimientoPromedio = (puntosPropios + other.GetComponent<HexBase>().puntosMovimiento) / 2f;
         }
     }
     public void Desemparentar()

@@ -198,7 +198,7 @@ public class gameManager : MonoBehaviour
 
                     hit2.collider.gameObject.GetComponent<HexBase>().SetTrayectory();
 
-                    if (posar != posar2 && posar2.gameObject.GetComponent<HexBase>() != null & !Players[counter].isMovng) //Selecciona todos los hexes de la lista anterior y los deselecciona
+                    if (posar != posar2 && posar2.GetComponent<HexBase>() != null & !Players[counter].isMovng) //Selecciona todos los hexes de la lista anterior y los deselecciona
                     {
                         ExploradoresActivos = GameObject.FindGameObjectsWithTag("Explorer");
                         foreach (GameObject digit in ExploradoresActivos)
@@ -239,7 +239,7 @@ public class gameManager : MonoBehaviour
                 RaycastHit hit;
                 if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, ~ignoreLayer))
                 {
-                    if (hit.collider.gameObject.GetComponent<Player>() != null & hit.collider.gameObject == posar.gameObject)
+                    if (hit.collider.gameObject.GetComponent<Player>() != null & hit.collider.gameObject == posar)
                     {
                         if (Players[counter].ExplorersAtq.Count > 0)
                         {
@@ -357,7 +357,7 @@ public class gameManager : MonoBehaviour
         ExplorersDMG = GameObject.FindGameObjectsWithTag("ExplorerDMG");
         foreach (GameObject digit in ExplorersDMG)
         {
-            Destroy(digit.gameObject);
+            Destroy(digit);
         }
 
         Explorers = GameObject.FindGameObjectsWithTag("Explorer");
@@ -419,7 +419,7 @@ public class gameManager : MonoBehaviour
         Rigidbody digit = Instantiate(currentAtqDice, transform.position, transform.rotation);
         digit.transform.position += new Vector3(radiusDice * Mathf.Cos(diceAng), 0, radiusDice * Mathf.Sin(diceAng)) + new Vector3(0, diceOffset, 0); 
         digit.GetComponent<diceTenFaces>().diceRoll = atqDiceRoll - 1;
-        digit.GetComponent<diceTenFaces>().gameObject.GetComponent<Renderer>().material = digit.GetComponent<diceTenFaces>().material[0];
+        digit.GetComponent<Renderer>().material = digit.GetComponent<diceTenFaces>().material[0];
 
         defDiceRoll = Random.Range(1, playerDef.defDice + 1);
 
@@ -431,7 +431,7 @@ public class gameManager : MonoBehaviour
         Component digit2 = Instantiate(currentDefDice, transform.position, transform.rotation);
         digit2.transform.position += new Vector3(radiusDice * Mathf.Cos(diceAng), 0, radiusDice * Mathf.Sin(diceAng)) + new Vector3(0, diceOffset, 0);
         digit2.GetComponent<diceTenFaces>().diceRoll = defDiceRoll - 1;
-        digit2.GetComponent<diceTenFaces>().gameObject.GetComponent<Renderer>().material = digit.GetComponent<diceTenFaces>().material[1];
+        digit2.GetComponent<Renderer>().material = digit.GetComponent<diceTenFaces>().material[1];
 
 
         //oyenuuuuu el calculo de daño solo se ve en el panel de números sobre el destinatario del ataque

@@ -130,8 +130,6 @@ public class Explorer : MonoBehaviour
     public void DeterminarExploradores()
     {                     
         Explorers = GameObject.FindGameObjectsWithTag("Explorer"); 
-    
-        int cantidadDeInstancias = Explorers.Length; 
     }
 
     public void Autodestruccion(){

@@ -92,8 +92,6 @@ public class ExplorerAMENAZA : MonoBehaviour
     public void DeterminarExploradores()
     {                 
         ExplorersAMENAZA = GameObject.FindGameObjectsWithTag("ExplorerAMENAZA"); 
-    
-        int cantidadDeInstancias = ExplorersAMENAZA.Length; 
     }
 
     public void Autodestruccion(){

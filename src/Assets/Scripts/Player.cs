@@ -68,7 +68,6 @@ public class Player : MonoBehaviour
 
     void Start()
     {
-        transform.position = transform.position; 
         rb = GetComponent<Rigidbody>();
         CapacidadDeMovimientoCurrent = CapacidadDeMovimiento;
         gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<gameManager>();
