@@ -47,11 +47,11 @@ public class HexBase : MonoBehaviour
         if (Explorador != null && Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().canMov & !Explorador.GetComponent<Explorer>().fuente.GetComponent<Player>().isMovng)
         {
             trayectoriaDibujada = Explorador.GetComponent<Explorer>().Trayectoria;
-            foreach (GameObject digit in trayectoriaDibujada)
+            foreach (GameObject explorador in trayectoriaDibujada)
             {
-                if (digit != null)
+                if (explorador != null)
                 {
-                    digit.GetComponent<Explorer>().posado = true;
+                    explorador.GetComponent<Explorer>().posado = true;
                 }
             }
         }

@@ -71,20 +71,20 @@ public class gameManager : MonoBehaviour
         //Buscar todos los hexagonos de terreno
         HexagonosBase = GameObject.FindGameObjectsWithTag("HexBase");
         //Asignarle un numero correlativo a cada hexagono de terreno
-        foreach (GameObject digit in HexagonosBase)
+        foreach (GameObject hexagono in HexagonosBase)
         {
-            digit.GetComponent<HexBase>().correlativo = contadorDeHexagonos;
+            hexagono.GetComponent<HexBase>().correlativo = contadorDeHexagonos;
             contadorDeHexagonos++;
         }
 
 
         //Buscar todos los hexagonos de campo ALLIES
-        foreach (GameObject digit in GameObject.FindGameObjectsWithTag("Player"))
+        foreach (GameObject unidad in GameObject.FindGameObjectsWithTag("Player"))
         {
-            Player digit2 = digit.GetComponent<Player>();
-            if (digit2 != null)
+            Player jugador = unidad.GetComponent<Player>();
+            if (jugador != null)
             {
-                Players.Add(digit2);
+                Players.Add(jugador);
             }
         }
 
@@ -201,9 +201,9 @@ public class gameManager : MonoBehaviour
                     if (posar != posar2 && posar2.GetComponent<HexBase>() != null & !Players[counter].isMovng) //Selecciona todos los hexes de la lista anterior y los deselecciona
                     {
                         ExploradoresActivos = GameObject.FindGameObjectsWithTag("Explorer");
-                        foreach (GameObject digit in ExploradoresActivos)
+                        foreach (GameObject explorador in ExploradoresActivos)
                         {
-                            digit.GetComponent<Explorer>().posado = false;
+                            explorador.GetComponent<Explorer>().posado = false;
                         }
                         posar2 = posar; //iguala al actual para que sea el anterior del proximo frame
                     }
@@ -265,9 +265,9 @@ public class gameManager : MonoBehaviour
     public void RemoveExplorers()
     {
         exploradores = GameObject.FindGameObjectsWithTag("Explorer");
-        foreach (GameObject digit in exploradores)
+        foreach (GameObject explorador in exploradores)
         {
-            Destroy(digit);
+            Destroy(explorador);
         }
     }
     public void SpawnSingleExplorer()
@@ -318,52 +318,52 @@ public class gameManager : MonoBehaviour
     {
         destroyFireLines();
         //Resetea el color de todos los hexagonos del terreno a como estaba inicialmente
-        foreach (GameObject digit in HexagonosBase)
+        foreach (GameObject hexagono in HexagonosBase)
         {
-            digit.GetComponent<HexBase>().hexUI.GetComponent<Renderer>().material =
-            digit.GetComponent<HexBase>().material[0];
-            digit.GetComponent<HexBase>().playerOver = null;
-            digit.GetComponent<HexBase>().hostil = false;
+            hexagono.GetComponent<HexBase>().hexUI.GetComponent<Renderer>().material =
+            hexagono.GetComponent<HexBase>().material[0];
+            hexagono.GetComponent<HexBase>().playerOver = null;
+            hexagono.GetComponent<HexBase>().hostil = false;
         }
     }
     public void destroyFireLines()
     {
         FireLine = GameObject.FindGameObjectsWithTag("fireLine");
-        foreach (GameObject digit in FireLine)
+        foreach (GameObject linea in FireLine)
         {
-            Destroy(digit);
+            Destroy(linea);
         }
     }
 
     public void UnseeExplorers() //to set all explorers seen tag to false (visual effect)
     {
         Explorers = GameObject.FindGameObjectsWithTag("Explorer");
-        foreach (GameObject digit in Explorers)
+        foreach (GameObject explorador in Explorers)
         {
-            digit.GetComponent<Explorer>().posado = false;
+            explorador.GetComponent<Explorer>().posado = false;
         }
     }
     public void DestroyExplorersAmenaza()
     {
         ExplorersAMENAZA = GameObject.FindGameObjectsWithTag("ExplorerAMENAZA");
-        foreach (GameObject digit in ExplorersAMENAZA)
+        foreach (GameObject explorador in ExplorersAMENAZA)
         {
-            Instantiate(desmarcador, digit.transform.position, digit.transform.rotation);
-            Destroy(digit);
+            Instantiate(desmarcador, explorador.transform.position, explorador.transform.rotation);
+            Destroy(explorador);
         }
     }
     public void DestroyExplorersDMG()
     {
         ExplorersDMG = GameObject.FindGameObjectsWithTag("ExplorerDMG");
-        foreach (GameObject digit in ExplorersDMG)
+        foreach (GameObject explorador in ExplorersDMG)
         {
-            Destroy(digit);
+            Destroy(explorador);
         }
 
         Explorers = GameObject.FindGameObjectsWithTag("Explorer");
-        foreach (GameObject digit in Explorers)
+        foreach (GameObject explorador in Explorers)
         {
-            digit.GetComponent<Explorer>().posicionDeAtaque = false;
+            explorador.GetComponent<Explorer>().posicionDeAtaque = false;
         }
         Players[counter].Explorers = null;
         Players[counter].atqSaf = 0;
@@ -416,10 +416,10 @@ public class gameManager : MonoBehaviour
         {
             currentAtqDice = tenFacesDice;
         }
-        Rigidbody digit = Instantiate(currentAtqDice, transform.position, transform.rotation);
-        digit.transform.position += new Vector3(radiusDice * Mathf.Cos(diceAng), 0, radiusDice * Mathf.Sin(diceAng)) + new Vector3(0, diceOffset, 0); 
-        digit.GetComponent<diceTenFaces>().diceRoll = atqDiceRoll - 1;
-        digit.GetComponent<Renderer>().material = digit.GetComponent<diceTenFaces>().material[0];
+        Rigidbody dadoAtq = Instantiate(currentAtqDice, transform.position, transform.rotation);
+        dadoAtq.transform.position += new Vector3(radiusDice * Mathf.Cos(diceAng), 0, radiusDice * Mathf.Sin(diceAng)) + new Vector3(0, diceOffset, 0); 
+        dadoAtq.GetComponent<diceTenFaces>().diceRoll = atqDiceRoll - 1;
+        dadoAtq.GetComponent<Renderer>().material = dadoAtq.GetComponent<diceTenFaces>().material[0];
 
         defDiceRoll = Random.Range(1, playerDef.defDice + 1);
 
@@ -428,10 +428,10 @@ public class gameManager : MonoBehaviour
         {
             currentDefDice = tenFacesDice;
         }
-        Component digit2 = Instantiate(currentDefDice, transform.position, transform.rotation);
-        digit2.transform.position += new Vector3(radiusDice * Mathf.Cos(diceAng), 0, radiusDice * Mathf.Sin(diceAng)) + new Vector3(0, diceOffset, 0);
-        digit2.GetComponent<diceTenFaces>().diceRoll = defDiceRoll - 1;
-        digit2.GetComponent<Renderer>().material = digit.GetComponent<diceTenFaces>().material[1];
+        Component dadoDef = Instantiate(currentDefDice, transform.position, transform.rotation);
+        dadoDef.transform.position += new Vector3(radiusDice * Mathf.Cos(diceAng), 0, radiusDice * Mathf.Sin(diceAng)) + new Vector3(0, diceOffset, 0);
+        dadoDef.GetComponent<diceTenFaces>().diceRoll = defDiceRoll - 1;
+        dadoDef.GetComponent<Renderer>().material = dadoAtq.GetComponent<diceTenFaces>().material[1];
 
 
         //oyenuuuuu el calculo de daño solo se ve en el panel de números sobre el destinatario del ataque

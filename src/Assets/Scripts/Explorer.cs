@@ -55,10 +55,10 @@ public class Explorer : MonoBehaviour
             Debug.DrawLine(parent.transform.position , transform.position, Color.blue);
             if(IsFiring){
                 IsFiring=false;                
-                Rigidbody line = Instantiate(lineFire, transform.position, transform.rotation);  
-                line.GetComponent<LineRenderer>().SetPosition(0, transform.position);
+                Rigidbody fireLine = Instantiate(lineFire, transform.position, transform.rotation);  
+                fireLine.GetComponent<LineRenderer>().SetPosition(0, transform.position);
                 if(gameManager.posar!=null){
-                    line.GetComponent<LineRenderer>().SetPosition(1, gameManager.posar.transform.position);
+                    fireLine.GetComponent<LineRenderer>().SetPosition(1, gameManager.posar.transform.position);
                 }  
             }
             if(correlativo>0&posado){
